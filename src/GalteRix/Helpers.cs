@@ -12,4 +12,13 @@ namespace DalmeTro
         public Color Bkcolor { get; set; }
         
     }
+
+    public class LevelItem
+    {
+        public int ID { get; set; }
+
+        public string Name { get; set; }
+
+        public Color Bkcolor { get; set; }
+    }
 }

@@ -1,7 +1,5 @@
 using SQLite.Net.Attributes;
-using DalmeTro.Models;
 using Xamarin.Forms;
-using DalmeTro.DependencyService;
 using SQLite.Net;
 namespace DalmeTro
 {
