@@ -145,6 +145,14 @@ namespace DalmeTro.Tests
             var summary = PlayLevel(Play("Principiante", "EPC"), true, false, true);
             Assert.Equal("Desafortunadamente, has fallado este nivel. Tu nivel actual es 0.", summary.FindByName<Label>("lSummary").Text);
 
+            var question = summary._question_list[1];
+            summary.FindByName<ListView>("summaryListView").NotifyRowTapped(1);
+            Assert.IsType<ViewQuestionPage>(Current);
+            Assert.Equal(question.Title, Current.FindByName<Label>("titleLabel").Text);
+            Assert.Equal(question.Options.Select(o => o.Content), Rows(Current.FindByName<ListView>("optionListView")));
+            Assert.Equal("Respuesta correcta: " + question.Answer, Current.FindByName<Label>("answerLabel").Text);
+            navigation.PopAsync(true);
+
             Tap(summary, "Continuar en la misma Área Temática");
             Assert.Equal("EPC, Nivel 1 (Q1/3)", Current.FindByName<Label>("lTitle").Text);
 
@@ -185,6 +193,9 @@ namespace DalmeTro.Tests
             Assert.Equal(18, rows.Length);
             Assert.Equal("Conceptos Basicos | Nivel 1 | No Realizado", rows[0]);
             Assert.Equal("EPC | Nivel 1 | Superado", rows[3]);
+
+            Tap(Current, "Volver a las Áreas Temáticas");
+            Assert.Equal("Puntuación Total de Ana: 450", Current.FindByName<Label>("AllLevels").Text);
         }
 
         [Fact]
@@ -203,6 +214,18 @@ namespace DalmeTro.Tests
             Assert.Equal("Puntuación Total de Ana: 0", Current.FindByName<Label>("AllLevels").Text);
             Assert.Equal("0", Current.FindByName<Label>("lA2").Text);
             Assert.Empty(App.db.GetAllPassed());
+        }
+
+        [Fact]
+        public void Job14_about_page_says_what_DalmeTro_is_and_the_back_key_leaves_it()
+        {
+            var start = Enter("Ana");
+            Tap(start, "About");
+
+            Assert.IsType<AboutPage>(Current);
+            Assert.Contains(Current.Descendants().OfType<Label>(), l => l.Text.Contains("mantenimiento industrial"));
+            navigation.PopAsync(true);
+            Assert.Same(start, Current);
         }
 
         [Fact]
