@@ -57,12 +57,12 @@ namespace Xamarin.Forms
     }
 
     [Flags]
-    public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
-    public enum NamedSize { Default, Micro, Small, Medium, Large }
+    public enum FontAttributes { None = 0, Bold = 1 }
+    public enum NamedSize { Micro, Small, Medium, Large }
     public enum StackOrientation { Vertical, Horizontal }
     [Flags]
-    public enum AbsoluteLayoutFlags { None = 0, XProportional = 1, YProportional = 2, WidthProportional = 4, HeightProportional = 8, PositionProportional = 3, SizeProportional = 12, All = 15 }
-    public enum GestureStatus { Started, Running, Completed, Canceled }
+    public enum AbsoluteLayoutFlags { XProportional = 1, YProportional = 2, WidthProportional = 4, SizeProportional = 12 }
+    public enum GestureStatus { Running, Completed }
 
     public class Easing
     {
@@ -268,8 +268,7 @@ namespace Xamarin.Forms
 
     public class ItemTappedEventArgs : EventArgs
     {
-        public ItemTappedEventArgs(object group, object item) { Group = group; Item = item; }
-        public object Group { get; }
+        public ItemTappedEventArgs(object item) { Item = item; }
         public object Item { get; }
     }
 
@@ -317,7 +316,7 @@ namespace Xamarin.Forms
         public void NotifyRowTapped(int index)
         {
             SelectedItem = cells[index].item;
-            ItemTapped?.Invoke(this, new ItemTappedEventArgs(null, cells[index].item));
+            ItemTapped?.Invoke(this, new ItemTappedEventArgs(cells[index].item));
         }
     }
 
@@ -332,12 +331,11 @@ namespace Xamarin.Forms
 
     public class PanUpdatedEventArgs : EventArgs
     {
-        public PanUpdatedEventArgs(GestureStatus type, int gestureId, double totalx, double totaly)
+        public PanUpdatedEventArgs(GestureStatus type, double totalx, double totaly)
         {
-            StatusType = type; GestureId = gestureId; TotalX = totalx; TotalY = totaly;
+            StatusType = type; TotalX = totalx; TotalY = totaly;
         }
         public GestureStatus StatusType { get; }
-        public int GestureId { get; }
         public double TotalX { get; }
         public double TotalY { get; }
     }
@@ -349,8 +347,8 @@ namespace Xamarin.Forms
         // A whole pan: the finger moves by (totalX, totalY), then lifts
         public void SendPan(View sender, double totalX, double totalY)
         {
-            PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(GestureStatus.Running, 1, totalX, totalY));
-            PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(GestureStatus.Completed, 1, totalX, totalY));
+            PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(GestureStatus.Running, totalX, totalY));
+            PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(GestureStatus.Completed, totalX, totalY));
         }
     }
 
@@ -447,7 +445,6 @@ namespace Xamarin.Forms
             switch (size)
             {
                 case NamedSize.Micro: return 10;
-                case NamedSize.Small: return 14;
                 case NamedSize.Medium: return 17;
                 case NamedSize.Large: return 22;
                 default: return 14;

@@ -10,13 +10,12 @@ using System.Xml.Linq;
 
 namespace Xamarin.Forms.Xaml
 {
-    public enum XamlCompilationOptions { Skip = 1, Compile = 2 }
+    public enum XamlCompilationOptions { Compile = 2 }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class XamlCompilationAttribute : Attribute
     {
-        public XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) { XamlCompilationOptions = xamlCompilationOptions; }
-        public XamlCompilationOptions XamlCompilationOptions { get; set; }
+        public XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) { }
     }
 
     public static class Extensions
