@@ -53,8 +53,8 @@ namespace DalmeTro
           break;
 
         case GestureStatus.Completed:
-          x += e.TotalX * iImageScale;
-          y += e.TotalY * iImageScale;
+          x = bigimage.TranslationX;
+          y = bigimage.TranslationY;
           break;
       }
     }

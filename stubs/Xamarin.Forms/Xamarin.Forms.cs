@@ -344,11 +344,11 @@ namespace Xamarin.Forms
     {
         public event EventHandler<PanUpdatedEventArgs> PanUpdated;
 
-        // A whole pan: the finger moves by (totalX, totalY), then lifts
+        // A whole pan: the finger moves by (totalX, totalY), then lifts; as on the phone, Completed carries no totals
         public void SendPan(View sender, double totalX, double totalY)
         {
             PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(GestureStatus.Running, totalX, totalY));
-            PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(GestureStatus.Completed, totalX, totalY));
+            PanUpdated?.Invoke(sender, new PanUpdatedEventArgs(GestureStatus.Completed, 0, 0));
         }
     }
 

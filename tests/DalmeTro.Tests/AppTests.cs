@@ -77,5 +77,29 @@ namespace DalmeTro.Tests
         }
 
         protected static string Status(string strArea, int iLevel) => App.db.GetLevels(strArea)[iLevel - 1].Status;
+
+        // Runs the console host, as Program does, while a second and a half of timer ticks come due
+        protected void Wait()
+        {
+            var input = Console.In;
+            Console.SetIn(new Pause());
+            try
+            {
+                ConsoleHost.Run(navigation, () => false);
+            }
+            finally
+            {
+                Console.SetIn(input);
+            }
+        }
+
+        class Pause : TextReader
+        {
+            public override string ReadLine()
+            {
+                System.Threading.Thread.Sleep(1500);
+                return null;
+            }
+        }
     }
 }

@@ -101,6 +101,13 @@ namespace DalmeTro.Tests
             Answer(page, true);
             Assert.Equal(150, page.question_list[0].Score);
             Assert.Equal(150, App.db.GetTotalScore());
+
+            // The back key leaves the next question: its countdown stops
+            Tap(Current, "Ok, seguir jugando");
+            page.Timer_Callback();
+            navigation.PopAsync(true);
+            Wait();
+            Assert.Equal("Tiempo restante: 30 s", page.FindByName<Label>("text_time").Text);
         }
 
         [Fact]
@@ -115,11 +122,13 @@ namespace DalmeTro.Tests
             Assert.Equal("¡Respuesta Correcta!", Current.FindByName<Label>("lReaction").Text);
             Assert.Equal(first.Title, Current.FindByName<Label>("lReactionQuestion").Text);
             Assert.Equal(strRight, Current.FindByName<Label>("lReactionAnswer").Text);
+            Wait();     // the next question's countdown waits for the reaction page to close
             Tap(Current, "Ok, seguir jugando");
             Assert.Same(page, Current);
             Assert.StartsWith("Q2. ", page.FindByName<Label>("titleLabel").Text);
 
             Answer(page, false);
+            Assert.Equal(App.iBaseDuration, page.question_list[1].AnswerTime);
             Assert.Equal("¡Respuesta Incorrecta!", Current.FindByName<Label>("lReaction").Text);
             Assert.Equal("", Current.FindByName<Label>("lReactionAnswer").Text);
         }
@@ -158,6 +167,11 @@ namespace DalmeTro.Tests
 
             var start = OtherArea(PlayLevel((QuestionPage)Current, true, true, true));
             Assert.Equal("Puntuación Total de Ana: 450", start.FindByName<Label>("AllLevels").Text);
+
+            // Back to the first summary: its level has no question left to play
+            while (Current != summary) navigation.PopAsync(true);
+            Tap(summary, "Continuar en la misma Área Temática");
+            Assert.False(Current.FindByName<Button>("btn_submit").IsEnabled);
         }
 
         [Fact]
@@ -177,10 +191,21 @@ namespace DalmeTro.Tests
             var image = Current.FindByName<Image>("bigimage");
             Assert.Equal(question.ImageFile, image.Source.File);
 
+            Pan(image, 10, 20);
+            Pan(image, 5, 5);
+            Assert.Equal((15.0, 25.0), (image.TranslationX, image.TranslationY));
+
             image.GestureRecognizers.OfType<TapGestureRecognizer>().First(t => t.NumberOfTapsRequired == 1).SendTapped(image);
             Assert.Same(page, Current);
             Assert.Same(question, page.cur_question);
+
+            Pan(gImage, 10, 20);
+            Pan(gImage, 5, 5);
+            Assert.Equal((15.0, 25.0), (gImage.TranslationX, gImage.TranslationY));
         }
+
+        static void Pan(View view, double dX, double dY) =>
+            view.GestureRecognizers.OfType<PanGestureRecognizer>().Single().SendPan(view, dX, dY);
 
         [Fact]
         public void Job12_achievements_list_every_area_level_and_status()

@@ -122,6 +122,10 @@ namespace DalmeTro
 
         public void Disp_question()
 		{
+			if (question_list.Count == 0) {
+				btn_submit.IsEnabled = false;
+				return;
+			}
 			if (cur_question_ID < 0)
 				cur_question_ID = 0;
 			else if (cur_question_ID >= question_list.Count - 1)
@@ -277,9 +281,12 @@ namespace DalmeTro
 			bSameQuestion = false;
 			await Navigation.PushAsync(new ReactionPage(strText1, strText2, strResult, _score, timer_cnt, _cBkColor, tmpAnswer, _correctAnswer, _cAreaColor));
 			cur_question_ID++;
-			if (cur_question_ID < question_list.Count)
+			if (cur_question_ID < question_list.Count) {
 				Disp_question();
-			else {
+				htimer.Stop();	// the reaction page is on top: the next countdown starts when it closes
+				timer_remaining = timer_cnt;
+				bSameQuestion = true;
+			} else {
 				if (App.iAllDisplayedQuestions == iCorrectAnswers )
 					_status = "Superado";
 				else {
@@ -367,22 +374,19 @@ namespace DalmeTro
 					gImage.TranslateTo(x+e.TotalX*iImageScale, y+e.TotalY*iImageScale);
 					break;
 				case GestureStatus.Completed:
-					x += e.TotalX * iImageScale;
-					y += e.TotalY * iImageScale;
+					x = gImage.TranslationX;
+					y = gImage.TranslationY;
 					break;
 			}
 		}
 		protected override void OnDisappearing()
 		{
-			if (bSameQuestion)
-			{
-				timer_remaining = timer_cnt;
-                try
-                {
-                    htimer.Stop();
-                }
-                catch { }
-			}
+			timer_remaining = timer_cnt;
+            try
+            {
+                htimer.Stop();
+            }
+            catch { }
 		}
 		protected override void OnAppearing()
 		{
