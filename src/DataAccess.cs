@@ -117,8 +117,7 @@ namespace DalmeTro
         // Update the fileds of the Questions
         public void UpdateAnswered(int iQuestionID, bool bAnswer, int iTime, int iScore)
         {
-            var sqlCommand = "";
-            sqlCommand = string.Format("Update [{0}] set Answered = '{1}', AnswerTime = {2}, Score = {3} where ID = {4}",
+            var sqlCommand = string.Format("Update [{0}] set Answered = '{1}', AnswerTime = {2}, Score = {3} where ID = {4}",
                                         "DalmeTroQuestions", bAnswer.ToString(),iTime,iScore, iQuestionID);
 
             dbConn.Execute(sqlCommand);
@@ -175,9 +174,7 @@ namespace DalmeTro
         // Reset All
         public void ResetAllQuestions()
         {
-            var sqlCommand = ""; 
-            
-            sqlCommand= string.Format("Update [DalmeTroOverall] set Status = 'No Realizado'");
+            var sqlCommand = string.Format("Update [DalmeTroOverall] set Status = 'No Realizado'");
 
             dbConn.Execute(sqlCommand);
 

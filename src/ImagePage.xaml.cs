@@ -19,8 +19,7 @@ namespace DalmeTro
       iImageInitialHeight = bigimage.Height;
       BackgroundColor = cBkColor;
 
-      string sImageName = ImageName;
-      bigimage.Source = ImageSource.FromFile(sImageName);
+      bigimage.Source = ImageSource.FromFile(ImageName);
     }
 
     void OnTapped(object sender, EventArgs e)

@@ -95,7 +95,7 @@ namespace DalmeTro
 			text_score.Text = string.Format("Puntuación: {0}", _score);
 			text_time.Text = string.Format("Tiempo restante: {0} s", timer_cnt);
 			timer_cnt--;
-			double percent = 1 - (double)(timer_cnt) / (double)(App.iBaseDuration);
+			double percent = 1 - (double)timer_cnt / App.iBaseDuration;
 			pBar.ProgressTo(percent, 1000, Easing.Linear);
 
 			if (timer_cnt >= App.iBaseHighBonusDuration)  {
